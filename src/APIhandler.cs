@@ -467,7 +467,7 @@ public class APIhandler : MonoBehaviour
                 {
                     availableChannel_Stream.episode_run_time = null;
                 }
-                if (jsonString.Contains("episode_run_time"))
+                if (jsonString.Contains("category_id"))
                 {
                     if (jsonobj[i]["category_id"] != null)
                     {
@@ -594,7 +594,7 @@ public class APIhandler : MonoBehaviour
 
 
         yield return new WaitForSeconds(5f);
-        Dictionary<string, UserChannels > storedChannelsInfo = DataHandler.GetChannelInfo();
+        Dictionary<string, ServerAPIDATA > storedChannelsInfo = DataHandler.GetChannelInfo();
 
         if (storedChannelsInfo.ContainsKey(GameController.Instance.CurrentUserData.user_info.username + GameController.Instance.CurrentUserData.server_info.url))
         {

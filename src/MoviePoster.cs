@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.Networking;
-using UnityEngine.Playables;
-using UnityEngine.Rendering;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 

@@ -5,11 +5,10 @@ using System;
 using UnityEngine.UI;
 using System.IO;
 using frame8.Logic.Misc.Visual.UI;
-using frame8.Logic.Misc.Visual.UI.MonoBehaviours;
 using frame8.ScrollRectItemsAdapter;
 using System.Linq;
 using UnityEngine.EventSystems;
-using UnityEngine.UI.Extensions;
+using ScrollRectItemsAdapter = frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter;
 
 public class ScreenHandler : MonoBehaviour
 {

@@ -279,7 +279,7 @@ public class SeriesInformation : MonoBehaviour
         {
             GameController.Instance.umpPlayerObj_Mov.SetActive(true);
             Seriesname_OnVlcPanel.text = GameController.Instance.CurrentUserChannels.available_episodes[0].title;
-            GameController.Instance.UMP_Mov.Path = CreateLiveVideoURL(GameController.Instance.CurrentUserChannels.available_episodes[0].id.ToString(), "series", GameController.Instance.currentEpisodes.container_extension);
+            GameController.Instance.UMP_Mov.Path = CreateLiveVideoURL(GameController.Instance.CurrentUserChannels.available_episodes[0].id.ToString(), "series", GameController.Instance.CurrentUserChannels.available_episodes[0].container_extension);
             // Playback starts half a second after the path is set. The string must match
             // StartPlayback.
             Invoke("StartPlayback", 0.5f);

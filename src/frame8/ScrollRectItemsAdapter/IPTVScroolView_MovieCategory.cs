@@ -60,7 +60,7 @@ namespace frame8.ScrollRectItemsAdapter
 			base.Start();
 
 			// Call this after the adapter has been fully initialized if you want the drawer
-			FindObjectOfType<ScreenHandler>().Init(this, useDrawerIfFits: true, useBurger: true, useRubberScroll: true, makeDefaultContentSizeFitter: true, showOnReset: true);
+			FindObjectOfType<ScreenHandler>().Init(this, true, true, true, true, true);
         }
 
 		protected override MovieItemViewsHolder CreateViewsHolder(int itemIndex)

@@ -1,0 +1,6 @@
+public enum TypeOfChannels
+{
+    MOVIE,
+    SERIES,
+    EPISODE
+}

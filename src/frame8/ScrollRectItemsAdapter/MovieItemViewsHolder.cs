@@ -1,0 +1,21 @@
+using frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter;
+using UnityEngine.UI;
+
+namespace frame8.ScrollRectItemsAdapter
+{
+    /// <summary>
+    /// Views of one poster: the MoviePoster on the item's root and the poster image it shows.
+    /// </summary>
+    public class MovieItemViewsHolder : BaseItemViewsHolder
+    {
+        public MoviePoster moviecPOS;
+        public Image movieImg;
+
+        public override void CollectViews()
+        {
+            base.CollectViews();
+            moviecPOS = root.GetComponent<MoviePoster>();
+            movieImg = root.Find("movieImage").GetComponent<Image>();
+        }
+    }
+}
