@@ -18,6 +18,9 @@ public class PanelServer : IDisposable
 
     public int Port { get; }
 
+    /// <summary>The requests answered so far (path and query), oldest first; each is also printed.</summary>
+    public readonly System.Collections.Concurrent.ConcurrentQueue<string> Requests = new();
+
     public PanelServer(string catalogPath, int port)
     {
         cat = JsonDocument.Parse(File.ReadAllText(catalogPath)).RootElement;
@@ -57,6 +60,8 @@ public class PanelServer : IDisposable
                 var target = parts[1];
                 var uri = target.StartsWith("http://", StringComparison.OrdinalIgnoreCase)
                     ? new Uri(target) : new Uri("http://" + (host ?? "127.0.0.1:" + Port) + target);
+                Requests.Enqueue(uri.PathAndQuery);
+                Console.WriteLine("Panel: GET " + uri.Host + ":" + uri.Port + uri.PathAndQuery);
                 var (status, type, body) = Answer(uri);
                 var reason = status switch { 200 => "OK", 401 => "Unauthorized", _ => "Not Found" };
                 stream.Write(Encoding.ASCII.GetBytes($"HTTP/1.1 {status} {reason}\r\nContent-Type: {type}\r\n" +
