@@ -110,12 +110,14 @@ public static class Commands
             }
         }
         GameController game = (GameController)Scene.Field("GameController");
-        Player(output, "live player", game.umpPlayerObj_Live, game.UMP_Live);
-        Player(output, "movie player", game.umpPlayerObj_Mov, game.UMP_Mov);
+        Player(output, "live player", game.umpPlayerObj_Live, game.RawPanel_Live, game.UMP_Live);
+        Player(output, "movie player", game.umpPlayerObj_Mov, game.RawPanel_Mov, game.UMP_Mov);
     }
 
-    static void Player(TextWriter output, string name, GameObject shown, UniversalMediaPlayer player)
+    static void Player(TextWriter output, string name, GameObject shown, GameObject panel, UniversalMediaPlayer player)
     {
-        output.WriteLine(name + ": " + (shown.activeInHierarchy ? "shown" : "hidden") + ", " + (player.IsPlaying ? "playing " : "stopped ") + player.Path);
+        RectTransform rect = panel.GetComponent<RectTransform>();
+        bool fullScreen = rect.anchorMin.x == 0 && rect.anchorMin.y == 0 && rect.anchorMax.x == 1 && rect.anchorMax.y == 1;
+        output.WriteLine(name + ": " + (shown.activeInHierarchy ? "shown" : "hidden") + (fullScreen ? ", full screen" : "") + ", " + (player.IsPlaying ? "playing " : "stopped ") + player.Path);
     }
 }

@@ -1412,11 +1412,11 @@ public class ScreenHandler : MonoBehaviour
             GameObject CategoryList = GameObject.Find("CategoryList");
             if (CategoryList)
             {
-                SortTopAdded.SetActive(true);
+                SortTopAdded.SetActive(false);
             }
             else
             {
-                SortTopAdded.SetActive(false);
+                SortTopAdded.SetActive(true);
             }
             SortingPanel.SetActive(true);
         }
@@ -1545,8 +1545,8 @@ public class ScreenHandler : MonoBehaviour
                 string startdate = program.start.Split(char.Parse(" "))[0].Substring(0, 4) + "/" + program.start.Split(char.Parse(" "))[0].Substring(4, 2) + "/" + program.start.Split(char.Parse(" "))[0].Substring(6, 2) + " " + program.start.Split(char.Parse(" "))[0].Substring(8, 2) + ":" + program.start.Split(char.Parse(" "))[0].Substring(10, 2) + ":" + program.start.Split(char.Parse(" "))[0].Substring(12, 2);
                 string EndDate = program.stop.Split(char.Parse(" "))[0].Substring(0, 4) + "/" + program.stop.Split(char.Parse(" "))[0].Substring(4, 2) + "/" + program.stop.Split(char.Parse(" "))[0].Substring(6, 2) + " " + program.stop.Split(char.Parse(" "))[0].Substring(8, 2) + ":" + program.stop.Split(char.Parse(" "))[0].Substring(10, 2) + ":" + program.stop.Split(char.Parse(" "))[0].Substring(12, 2);
 
-                var CurentTimeStartTime = Convert.ToDateTime(startdate).Add(DateTime.Now - (DateTime.UtcNow + PlsOffset));
-                var CurentTimeStopTime = Convert.ToDateTime(EndDate).Add(DateTime.Now - (DateTime.UtcNow + PlsOffset));
+                var CurentTimeStartTime = Convert.ToDateTime(startdate).Add(TimeZoneInfo.Local.GetUtcOffset(DateTime.Now) - PlsOffset);
+                var CurentTimeStopTime = Convert.ToDateTime(EndDate).Add(TimeZoneInfo.Local.GetUtcOffset(DateTime.Now) - PlsOffset);
                 GameObject start = Instantiate(EpgStartTemplate, Epg_Parent);
                 start.transform.localScale = Vector3.one;
                 if (PlayerPrefs.GetString("PlayerTimeFormat") == "hh")
