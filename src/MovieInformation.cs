@@ -182,7 +182,7 @@ public class MovieInformation : MonoBehaviour
         DataHandler.SaveUsers_ChannelInfo(_tempUser);
 
         Dictionary<string, FAVDATA> _tempFav = DataHandler.GetFavInfo();
-        gameController.CurrentFavData.FavMovies.Remove(GameController.Instance.currentAvailableChannel);
+        gameController.CurrentFavData.FavMovies.RemoveAll(x => x.stream_id == GameController.Instance.currentAvailableChannel.stream_id);
         _tempFav[gameController.CurrentUserData.user_info.username + gameController.CurrentUserData.server_info.url] = gameController.CurrentFavData;
         DataHandler.SaveFav(_tempFav);
         AddToFavBtn.gameObject.SetActive(true);

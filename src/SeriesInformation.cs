@@ -248,7 +248,7 @@ public class SeriesInformation : MonoBehaviour
         DataHandler.SaveUsers_ChannelInfo(mChannelData);
 
         Dictionary<string, FAVDATA> mFAVData = DataHandler.GetFavInfo();
-        gameController.CurrentFavData.FavSeries.Remove(GameController.Instance.currentAvailableChannel_Stream);
+        gameController.CurrentFavData.FavSeries.RemoveAll(x => x.series_id == GameController.Instance.currentAvailableChannel_Stream.series_id);
         mFAVData[gameController.CurrentUserData.user_info.username + gameController.CurrentUserData.server_info.url] = gameController.CurrentFavData;
         DataHandler.SaveFav(mFAVData);
 
