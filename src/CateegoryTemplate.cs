@@ -28,10 +28,10 @@ public class CateegoryTemplate : MonoBehaviour, IPointerClickHandler
     IEnumerator GetSprite(string url)
     {
         Texture2D texture;
-        if (File.Exists(ResolvePath(url)))
+        if (File.Exists(GameController.Instance.ScreenHandlerInstance.ResolvePath(url)))
         {
             texture = new Texture2D(50, 50);
-            texture.LoadImage(File.ReadAllBytes(ResolvePath(url)));
+            texture.LoadImage(File.ReadAllBytes(GameController.Instance.ScreenHandlerInstance.ResolvePath(url)));
         }
         else
         {
@@ -42,20 +42,10 @@ public class CateegoryTemplate : MonoBehaviour, IPointerClickHandler
                 yield break;
             }
             texture = www.texture;
-            File.WriteAllBytes(ResolvePath(url), texture.EncodeToPNG());
+            File.WriteAllBytes(GameController.Instance.ScreenHandlerInstance.ResolvePath(url), texture.EncodeToPNG());
         }
         ChannelImage.sprite = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), new Vector2(0f, 0f));
         ChannelImage.gameObject.SetActive(true);
-    }
-
-    private string ResolvePath(string fileName)
-    {
-        fileName = fileName.Replace("/", "");
-        fileName = fileName.Replace(".", "");
-        fileName = fileName.Replace(":", "");
-        fileName = fileName.Replace("=", "");
-        fileName = fileName.Replace("?", "");
-        return Application.persistentDataPath + "/" + fileName + ".png";
     }
 
     public void OnPointerClick(PointerEventData eventData)

@@ -1468,7 +1468,7 @@ public class ScreenHandler : MonoBehaviour
         }
         return true;
     }
-    private string ResolvePath(string fileName)
+    public string ResolvePath(string fileName)
     {
         fileName = fileName.Replace("/", "");
         fileName = fileName.Replace(".", "");

@@ -82,7 +82,7 @@ public class LiveTests : PlayerTest
         Assert.Equal("Press Esc to exit full screen", Text("ErrorManager.ErrorText"));
         Assert.True(Shown("UIController.playerToolsPanel"));
 
-        Engine.RunSeconds(7);
+        for (int frame = 0; frame < 7 * 60; frame++) Engine.Frame();
         Assert.False(Shown("UIController.playerToolsPanel"));
         Do("key Escape");
         Assert.False(Game.funscreen_Live);

@@ -31,7 +31,7 @@ namespace UnityEngine
 
     public static class Engine
     {
-        public const float FrameTime = 1f / 60f;
+        const float FrameTime = 1f / 60f;
         internal static readonly List<GameObject> gameObjects = new List<GameObject>();
         internal static readonly List<Component> components = new List<Component>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -47,8 +47,6 @@ namespace UnityEngine
 
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; internal set; }
-
-        public static double Time { get { return time; } }
 
         /// <summary>Root objects in creation order.</summary>
         public static IEnumerable<GameObject> Roots { get { return gameObjects.Where(g => g.transform.parent == null).ToList(); } }
@@ -76,7 +74,7 @@ namespace UnityEngine
         }
 
         /// <summary>A coroutine, a one-time Invoke, a Start or a Destroy still waits.</summary>
-        public static bool Pending
+        static bool Pending
         {
             get
             {
@@ -91,12 +89,6 @@ namespace UnityEngine
             int frames = 0;
             do { Frame(); frames++; } while (Pending && frames < maxFrames && !QuitRequested);
             return frames;
-        }
-
-        public static void RunSeconds(float seconds)
-        {
-            double end = time + seconds;
-            while (time < end && !QuitRequested) Frame();
         }
 
         public static void Frame()

@@ -10,7 +10,7 @@ using StbImageWriteSharp;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGBA32 = 4 }
 
     public class Texture : Object
     {
@@ -104,11 +104,10 @@ namespace UnityEngine
         internal Sprite() { }
 
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, name = texture.name };
+            return new Sprite { texture = texture, name = texture.name };
         }
     }
 
@@ -122,9 +121,7 @@ namespace UnityEngine
         public WWW(string url) { answer = Http.Get(url); }
 
         public override bool keepWaiting { get { return false; } }
-        public bool isDone { get { return true; } }
         public string error { get { return answer.error; } }
-        public byte[] bytes { get { return answer.body; } }
         public string text { get { return System.Text.Encoding.UTF8.GetString(answer.body); } }
         public Dictionary<string, string> responseHeaders { get { return answer.headers; } }
 

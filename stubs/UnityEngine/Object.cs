@@ -55,8 +55,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeFlag = true;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -119,8 +117,6 @@ namespace UnityEngine
         public override string name { get { return owner.name; } set { owner.name = value; } }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
-
-        public Component GetComponent(Type type) { return owner.GetComponent(type); }
     }
 
     public class Behaviour : Component
@@ -175,16 +171,7 @@ namespace UnityEngine
 
         public Transform GetChild(int index) { return children[index]; }
 
-        public Transform Find(string path)
-        {
-            Transform found = this;
-            foreach (string part in path.Split('/'))
-            {
-                found = found.children.FirstOrDefault(c => c.name == part);
-                if (found == null) return null;
-            }
-            return found;
-        }
+        public Transform Find(string name) { return children.FirstOrDefault(c => c.name == name); }
 
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
 

@@ -15,7 +15,6 @@ namespace UnityEngine
         class Store
         {
             public Dictionary<string, int> ints = new Dictionary<string, int>();
-            public Dictionary<string, float> floats = new Dictionary<string, float>();
             public Dictionary<string, string> strings = new Dictionary<string, string>();
         }
 
@@ -28,30 +27,28 @@ namespace UnityEngine
             store = File.Exists(path) ? JsonConvert.DeserializeObject<Store>(File.ReadAllText(path)) : new Store();
         }
 
-        public static void Save()
+        static void Write()
         {
-            if (file != null) File.WriteAllText(file, JsonConvert.SerializeObject(store));
+            File.WriteAllText(file, JsonConvert.SerializeObject(store));
         }
 
         static void Set<T>(Dictionary<string, T> values, string key, T value)
         {
-            store.ints.Remove(key); store.floats.Remove(key); store.strings.Remove(key);
+            store.ints.Remove(key); store.strings.Remove(key);
             values[key] = value;
-            Save();
+            Write();
         }
 
         public static void SetInt(string key, int value) { Set(store.ints, key, value); }
-        public static void SetFloat(string key, float value) { Set(store.floats, key, value); }
         public static void SetString(string key, string value) { Set(store.strings, key, value ?? ""); }
         public static int GetInt(string key) { return store.ints.TryGetValue(key, out int v) ? v : 0; }
-        public static float GetFloat(string key) { return store.floats.TryGetValue(key, out float v) ? v : 0f; }
         public static string GetString(string key) { return store.strings.TryGetValue(key, out string v) ? v : ""; }
-        public static bool HasKey(string key) { return store.ints.ContainsKey(key) || store.floats.ContainsKey(key) || store.strings.ContainsKey(key); }
+        public static bool HasKey(string key) { return store.ints.ContainsKey(key) || store.strings.ContainsKey(key); }
 
         public static void DeleteAll()
         {
             store = new Store();
-            Save();
+            Write();
         }
     }
 
