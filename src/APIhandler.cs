@@ -908,7 +908,7 @@ public class APIhandler : MonoBehaviour
     
 
 
-    string CreateLiveVideoURL(string streamID, string api, string extension)
+    public string CreateLiveVideoURL(string streamID, string api, string extension)
     {
         if (GameController.Instance.CurrentUserData.server_info.server_protocol == "http")
         {

@@ -57,15 +57,8 @@ public class CateegoryTemplate : MonoBehaviour, IPointerClickHandler
         GameController.Instance.UIControllerInstance.ErrorTextLive.SetActive(false);
 
         GameController.Instance.umpPlayerObj_Live.SetActive(true);
-        GameController.Instance.LiveVideoPlayLink = CreateLiveVideoURL(channel.stream_id.ToString(), GameController.Instance.LiveVideoPlayAPI, "ts");
+        GameController.Instance.LiveVideoPlayLink = GameController.Instance.APIhandlerInstance.CreateLiveVideoURL(channel.stream_id.ToString(), GameController.Instance.LiveVideoPlayAPI, "ts");
         GameController.Instance.UMP_Live.Path = GameController.Instance.LiveVideoPlayLink;
         GameController.Instance.UMP_Live.Play();
-    }
-
-    private string CreateLiveVideoURL(string streamID, string api, string extension)
-    {
-        USERDATA user = GameController.Instance.CurrentUserData;
-        string protocol = user.server_info.server_protocol == "http" ? "http://" : "https://";
-        return protocol + user.server_info.url + ":" + user.server_info.port + "/" + api + "/" + user.user_info.username + "/" + user.user_info.password + "/" + streamID + "." + extension;
     }
 }

@@ -28,13 +28,6 @@ public static class DataHandler
         File.WriteAllText(Application.persistentDataPath + "/" + fileName, JsonSerializer.Serialize(data, options));
     }
 
-    static T Entry<T>(Dictionary<string, T> data, string key) where T : class
-    {
-        T value;
-        data.TryGetValue(key, out value);
-        return value;
-    }
-
     public static Dictionary<string, USERDATA> GetUsersdata()
     {
         return Read<USERDATA>("USERDATA.bin");
@@ -52,7 +45,7 @@ public static class DataHandler
 
     public static ServerAPIDATA GetChannelInfo(string key)
     {
-        return Entry(GetChannelInfo(), key);
+        return GetChannelInfo().GetValueOrDefault(key);
     }
 
     public static void SaveUsers_ChannelInfo(Dictionary<string, ServerAPIDATA> data)
@@ -67,7 +60,7 @@ public static class DataHandler
 
     public static FAVDATA GetFavData(string key)
     {
-        return Entry(GetFavInfo(), key);
+        return GetFavInfo().GetValueOrDefault(key);
     }
 
     public static void SaveFav(Dictionary<string, FAVDATA> data)
@@ -82,7 +75,7 @@ public static class DataHandler
 
     public static EPGDATA GetEpgData(string key)
     {
-        return Entry(GetEpgInfo(), key);
+        return GetEpgInfo().GetValueOrDefault(key);
     }
 
     public static void SaveEPG(Dictionary<string, EPGDATA> data)
