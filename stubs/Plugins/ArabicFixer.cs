@@ -1,4 +1,5 @@
-// Stand-in for the ArabicSupport plug-in: the text is returned as it is; shaping is the renderer's part.
+// Stand-in for the ArabicSupport plug-in: shaping and right-to-left order are that plug-in's own work; the text is
+// returned as it is, which is enough for the catalog's Latin texts.
 namespace ArabicSupport
 {
     public static class ArabicFixer

@@ -167,11 +167,6 @@ namespace frame8.ScrollRectItemsAdapter.Util.Drawer
     {
         public static DrawerCommandPanel Instance;
         public Toggle freezeItemEndEdgeToggle;
-
-        void Awake()
-        {
-            Instance = this;
-        }
     }
 }
 

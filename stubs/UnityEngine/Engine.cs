@@ -102,14 +102,14 @@ namespace UnityEngine
             foreach (MonoBehaviour b in startQueue.ToList())
             {
                 if (!Object.Alive(b)) { startQueue.Remove(b); continue; }
-                if (!b.gameObject.activeInHierarchy || !b.enabled) continue;
+                if (!b.gameObject.activeInHierarchy) continue;
                 startQueue.Remove(b);
                 b.started = true;
                 if (Call(b, "Start") is IEnumerator routine) b.StartCoroutine(routine);
             }
             foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().ToList())
             {
-                if (b.started && Object.Alive(b) && b.enabled && b.gameObject.activeInHierarchy) Call(b, "Update");
+                if (b.started && Object.Alive(b) && b.gameObject.activeInHierarchy) Call(b, "Update");
             }
             foreach (Invocation i in invokes.ToList())
             {
@@ -153,7 +153,7 @@ namespace UnityEngine
             if (!more) { Finish(c); return; }
             object current = c.routine.Current;
             c.yieldFrame = frameCount;
-            if (current is IEnumerator nested && !(current is CustomYieldInstruction)) current = c.owner.StartCoroutine(nested);
+            if (current is IEnumerator nested) current = c.owner.StartCoroutine(nested);
             c.wait = current;
             if (current is WaitForSeconds seconds) c.resumeAt = time + seconds.seconds;
             if (current is WaitForEndOfFrame) c.endFrame = inFrame && !endPhase ? frameCount : frameCount + 1;
@@ -220,7 +220,7 @@ namespace UnityEngine
         {
             if (!b.gameObject.activeInHierarchy || b.destroyed) return;
             if (!b.awoken) { b.awoken = true; Call(b, "Awake"); }
-            if (b.enabled && !b.onEnabled && b.gameObject.activeInHierarchy && !b.destroyed)
+            if (!b.onEnabled && b.gameObject.activeInHierarchy && !b.destroyed)
             {
                 b.onEnabled = true;
                 Call(b, "OnEnable");

@@ -117,7 +117,7 @@ namespace UnityEngine.UI
 
         public static List<Selectable> allSelectables
         {
-            get { return created.Where(s => s && s.enabled && s.gameObject.activeInHierarchy).ToList(); }
+            get { return created.Where(s => s && s.gameObject.activeInHierarchy).ToList(); }
         }
 
         public Selectable FindSelectableOnUp()
