@@ -109,11 +109,12 @@ public class LiveTests : PlayerTest
 
         Assert.Equal("World News 24", Text("ScreenHandler.EpgChannelName"));
         Assert.Equal(16, ((Image)Scene.Field("ScreenHandler.EpgChannelImage")).sprite.texture.width);
-        string Local(int hour) { return new DateTime(2026, 12, 18, hour, 0, 0, DateTimeKind.Utc).ToLocalTime().ToString("dd-MMM-yyyy hh:mm tt"); }
+        // the panel sends this channel's programmes at +0100
+        string Local(int hour) { return new DateTimeOffset(2026, 12, 18, hour, 0, 0, TimeSpan.FromHours(1)).LocalDateTime.ToString("dd-MMM-yyyy hh:mm tt"); }
         Assert.Equal(new[] { "START", "END", "TITLE", "DESCRIPTION",
-            Local(12), Local(13), "Midday News", "Headlines at noon.",
-            Local(13), Local(14), "Business Hour", "Markets and companies.",
-            Local(14), Local(15), "Afternoon Report", "News & weather <live>." }, Texts<EpgTemplate>());
+            Local(13), Local(14), "Midday News", "Headlines at noon.",
+            Local(14), Local(15), "Business Hour", "Markets and companies.",
+            Local(15), Local(16), "Afternoon Report", "News & weather <live>." }, Texts<EpgTemplate>());
 
         Do("click CateegoryTemplate 1", "call ScreenHandler.GenerateEpgList");
         Assert.Equal(4, Texts<EpgTemplate>().Length);

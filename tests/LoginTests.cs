@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -93,18 +94,19 @@ public class LoginTests : PlayerTest
     [Fact]
     public void UserInfoShowsTheAccount()
     {
+        string Date(long seconds) { return DateTimeOffset.FromUnixTimeSeconds(seconds).LocalDateTime.ToString("MMMM dd,yyyy"); }
         Login("bob", "builder");
-        Assert.Equal("Expiration: " + UIController.UnixTimeStampToDateTime(1893456000).ToString("MMMM dd,yyyy"), Text("UIController.Dasboard_ExpDateTxt"));
+        Assert.Equal("Expiration: " + Date(1893456000), Text("UIController.Dasboard_ExpDateTxt"));
         Do("call ScreenHandler.UserInfo");
 
         Assert.Equal(new[] { "UserInfoPanel", "ErrorPopup" }, Panels());
         Assert.Equal("bob", Text("ScreenHandler.Username"));
         Assert.Equal("Active", Text("ScreenHandler.AccountStatus"));
-        Assert.Equal(UIController.UnixTimeStampToDateTime(1893456000).ToString("MMMM dd,yyyy"), Text("ScreenHandler.ExpiryDate"));
+        Assert.Equal(Date(1893456000), Text("ScreenHandler.ExpiryDate"));
         Assert.Equal("YES", Text("ScreenHandler.IsTrial"));
         Assert.Equal("1", Text("ScreenHandler.ActiveConnection"));
         Assert.Equal("2", Text("ScreenHandler.MaxConnection"));
-        Assert.Equal(UIController.UnixTimeStampToDateTime(1640995200).ToString("MMMM dd,yyyy"), Text("ScreenHandler.CreatedAt"));
+        Assert.Equal(Date(1640995200), Text("ScreenHandler.CreatedAt"));
 
         Do("call ScreenHandler.BacktoDashboardFromUserInfo");
         Assert.Equal(new[] { "DashBoardPanel", "ErrorPopup" }, Panels());

@@ -61,7 +61,7 @@ public class MovieTests : PlayerTest
         Assert.Equal("Night Chase", Text("MovieInformation.MovieName"));
         Assert.Equal("Two detectives chase a thief through the city at night.", Text("MovieInformation.Description"));
         Assert.Equal("Lee Park", Text("MovieInformation.DirectedBy"));
-        Assert.Equal(UIController.UnixTimeStampToDateTime(6120).ToString(), Text("MovieInformation.Duration"));
+        Assert.Equal(System.DateTimeOffset.FromUnixTimeSeconds(6120).LocalDateTime.ToString(), Text("MovieInformation.Duration"));
         Assert.Equal("2021-10-15", Text("MovieInformation.Releasedate"));
         Assert.Equal("Action, Crime", Text("MovieInformation.Genre"));
         Assert.Equal("Sam Cole, Ruth Vega", Text("MovieInformation.StarCast"));
@@ -109,6 +109,8 @@ public class MovieTests : PlayerTest
         Start();
         Do("call GameController.LoginUser", "call ScreenHandler.Call_CreateMovieListbyCategory", "click MoviePoster 0", "press MovieInformation.RemoveToFavBtn");
         Assert.True(Shown("MovieInformation.AddToFavBtn"));
+        Do("call ScreenHandler.BackMovieListPanel");
+        Assert.Equal(new[] { "Action", "Comedy" }, Rows());
         Do("call GameController.UpdateMovieLiveSeries", "call ScreenHandler.Call_CreateMovieListbyCategory");
         Assert.Equal(new[] { "Action", "Comedy" }, Rows());
     }
@@ -178,6 +180,8 @@ public class MovieTests : PlayerTest
     {
         Do("call ScreenHandler.Call_CreateSeriesStreambyCategory", "click MoviePoster 2", "press SeriesInformation.AddToFavBtn");
         Assert.True(Shown("SeriesInformation.RemoveToFavBtn"));
+        Do("call ScreenHandler.BackSeriesToMovieListPanel");
+        Assert.Equal(new[] { "FAVOURITES", "Drama", "Documentary" }, Rows());
 
         Start();
         Do("call GameController.LoginUser", "call ScreenHandler.Call_CreateSeriesStreambyCategory");

@@ -27,6 +27,8 @@ public class SettingsTests : PlayerTest
         Assert.Equal(new[] { "Stadium Live", "Goal TV", "Arena Sports" }, Texts<CateegoryTemplate>());
         Do("call ScreenHandler.SortCategoryChannelsMoviesSeries Default");
         Assert.Equal(new[] { "Stadium Live", "Arena Sports", "Goal TV" }, Texts<CateegoryTemplate>());
+        Do("call ScreenHandler.SortCategoryChannelsMoviesSeries Ascending");
+        Assert.Equal(new[] { "Arena Sports", "Goal TV", "Stadium Live" }, Texts<CateegoryTemplate>());
     }
 
     [Fact]

@@ -20,9 +20,9 @@ public class StartTests : PlayerTest
     }
 
     [Fact]
-    public void LoginWithEmptyFieldsAsksForTheCredentials()
+    public void LoginWithoutAUserNameAsksForTheCredentials()
     {
-        Do("call GameController.LoginUser");
+        Do("set UIController.ClientPassword_InputField secret", "call GameController.LoginUser");
         Assert.Equal(new[] { "ClientLoginPanel", "ErrorPopup" }, Panels());
         Assert.Equal("Please fill in all the credentials", Text("ErrorManager.ErrorText"));
     }
