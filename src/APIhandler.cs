@@ -60,7 +60,7 @@ public class APIhandler : MonoBehaviour
     {
         WWWForm form = new WWWForm();
         BaseURL = link;
-        string url = (link + '/' + loginApi + "username=" + userName + "&password=" + userPassword);
+        string url = (link + '/' + loginApi + "username=" + Uri.EscapeDataString(userName) + "&password=" + Uri.EscapeDataString(userPassword));
         using (WWW www = new WWW(url))
         {
             yield return www;
@@ -180,6 +180,8 @@ public class APIhandler : MonoBehaviour
 
         WWWForm form = new WWWForm();
         BaseURL = baseUrl;
+        userName = Uri.EscapeDataString(userName);
+        userPassword = Uri.EscapeDataString(userPassword);
         string url_live_categories = BaseURL + '/' + channelApi + "username=" + userName + "&password=" + userPassword + live_categories;
         string url_movie_categories = BaseURL + '/' + channelApi + "username=" + userName + "&password=" + userPassword + movie_categories;
         string url_series_categories = BaseURL + '/' + channelApi + "username=" + userName + "&password=" + userPassword + series_categories;
@@ -193,7 +195,7 @@ public class APIhandler : MonoBehaviour
             yield return www;
             if (string.IsNullOrEmpty(www.error))
             {
-                StartCoroutine(Processjson_ServerAPI(www.text, "Live_Stream"));
+                StartCoroutine(TryProcessjson_ServerAPI(www.text, "Live_Stream"));
 
             }
             else
@@ -202,7 +204,7 @@ public class APIhandler : MonoBehaviour
                 Debug.Log(www.error);
                 Loader.Instance.Loaderdeactivation();
                 this.GetComponent<Language>().LoaderText.text = GameController.Instance.LoaderOldText;
-                yield return www;
+                yield break;
 
             }
         }
@@ -212,7 +214,7 @@ public class APIhandler : MonoBehaviour
             yield return www;
             if (string.IsNullOrEmpty(www.error))
             {
-                StartCoroutine(Processjson_ServerAPI(www.text, "Movie_Stream"));
+                StartCoroutine(TryProcessjson_ServerAPI(www.text, "Movie_Stream"));
             }
             else
             {
@@ -220,7 +222,7 @@ public class APIhandler : MonoBehaviour
                 Debug.Log(www.error);
                 Loader.Instance.Loaderdeactivation();
                 this.GetComponent<Language>().LoaderText.text = GameController.Instance.LoaderOldText;
-                yield return www;
+                yield break;
 
             }
         }
@@ -230,7 +232,7 @@ public class APIhandler : MonoBehaviour
             yield return www;
             if (string.IsNullOrEmpty(www.error))
             {
-                StartCoroutine(Processjson_ServerAPI(www.text, "Series_Stream"));
+                StartCoroutine(TryProcessjson_ServerAPI(www.text, "Series_Stream"));
             }
             else
             {
@@ -238,7 +240,7 @@ public class APIhandler : MonoBehaviour
                 Debug.Log(www.error);
                 Loader.Instance.Loaderdeactivation();
                 this.GetComponent<Language>().LoaderText.text = GameController.Instance.LoaderOldText;
-                yield return www;
+                yield break;
 
             }
         }
@@ -248,7 +250,7 @@ public class APIhandler : MonoBehaviour
             yield return www;
             if (string.IsNullOrEmpty(www.error))
             {
-                StartCoroutine(Processjson_ServerAPI(www.text, "Live_Cat"));
+                StartCoroutine(TryProcessjson_ServerAPI(www.text, "Live_Cat"));
             }
             else
             {
@@ -256,7 +258,7 @@ public class APIhandler : MonoBehaviour
                 Debug.Log(www.error);
                 Loader.Instance.Loaderdeactivation();
                 this.GetComponent<Language>().LoaderText.text = GameController.Instance.LoaderOldText;
-                yield return www;
+                yield break;
             }
         }
 
@@ -266,7 +268,7 @@ public class APIhandler : MonoBehaviour
             yield return www;
             if (string.IsNullOrEmpty(www.error))
             {
-                StartCoroutine(Processjson_ServerAPI(www.text, "Movie_Cat"));
+                StartCoroutine(TryProcessjson_ServerAPI(www.text, "Movie_Cat"));
             }
             else
             {
@@ -274,7 +276,7 @@ public class APIhandler : MonoBehaviour
                 Debug.Log(www.error);
                 Loader.Instance.Loaderdeactivation();
                 this.GetComponent<Language>().LoaderText.text = GameController.Instance.LoaderOldText;
-                yield return www;
+                yield break;
 
             }
         }
@@ -284,7 +286,7 @@ public class APIhandler : MonoBehaviour
             yield return www;
             if (string.IsNullOrEmpty(www.error))
             {
-                StartCoroutine(Processjson_ServerAPI(www.text, "Series_Cat"));
+                StartCoroutine(TryProcessjson_ServerAPI(www.text, "Series_Cat"));
             }
             else
             {
@@ -292,7 +294,7 @@ public class APIhandler : MonoBehaviour
                 Debug.Log(www.error);
                 Loader.Instance.Loaderdeactivation();
                 this.GetComponent<Language>().LoaderText.text = GameController.Instance.LoaderOldText;
-                yield return www;
+                yield break;
 
             }
 
@@ -301,6 +303,31 @@ public class APIhandler : MonoBehaviour
         }
 
         
+    }
+
+    // Runs Processjson_ServerAPI; an answer it cannot read stops the whole download, as a failed request does.
+    IEnumerator TryProcessjson_ServerAPI(string jsonString, string type)
+    {
+        IEnumerator process = Processjson_ServerAPI(jsonString, type);
+        while (true)
+        {
+            try
+            {
+                if (!process.MoveNext())
+                {
+                    yield break;
+                }
+            }
+            catch (Exception e)
+            {
+                ErrorManager.Instance.showError(e.Message);
+                Loader.Instance.Loaderdeactivation();
+                this.GetComponent<Language>().LoaderText.text = GameController.Instance.LoaderOldText;
+                StopAllCoroutines();
+                yield break;
+            }
+            yield return process.Current;
+        }
     }
 
     IEnumerator Processjson_ServerAPI(string jsonString, string type)
@@ -658,7 +685,7 @@ public class APIhandler : MonoBehaviour
     {
         WWWForm form = new WWWForm();
         string newUrl = CreateURL();
-        string url = newUrl + '/' + loginApi + "username=" + GameController.Instance.CurrentUserData.user_info.username + "&password=" + GameController.Instance.CurrentUserData.user_info.password + "&action=get_vod_info&vod_id=" + streamId;
+        string url = newUrl + '/' + loginApi + "username=" + Uri.EscapeDataString(GameController.Instance.CurrentUserData.user_info.username) + "&password=" + Uri.EscapeDataString(GameController.Instance.CurrentUserData.user_info.password) + "&action=get_vod_info&vod_id=" + streamId;
         using (WWW www = new WWW(url))
         {
             
@@ -701,7 +728,7 @@ public class APIhandler : MonoBehaviour
         WWWForm form = new WWWForm();
         string newUrl = CreateURL();
 
-        string url = newUrl + '/' + loginApi + "username=" + GameController.Instance.CurrentUserData.user_info.username + "&password=" + GameController.Instance.CurrentUserData.user_info.password + Series_EpisodeAPI + seriesID;
+        string url = newUrl + '/' + loginApi + "username=" + Uri.EscapeDataString(GameController.Instance.CurrentUserData.user_info.username) + "&password=" + Uri.EscapeDataString(GameController.Instance.CurrentUserData.user_info.password) + Series_EpisodeAPI + seriesID;
         using (WWW www = new WWW(url))
         {
             
@@ -979,7 +1006,7 @@ public class APIhandler : MonoBehaviour
 
         if(PlayerPrefs.GetInt("PlayerChannelAutoUpdate") == 0)
         {
-            TimeSpan difference = DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate"));
+            TimeSpan difference = DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()));
 
             int days = int.Parse(difference.Days.ToString());
             int dayOfUpdate;
@@ -1014,17 +1041,17 @@ public class APIhandler : MonoBehaviour
 
             Loader.Instance.LoaderActivation();
 
-        GameController.Instance.DeleteEpgBinFile();
         WWWForm form = new WWWForm();
         string newUrl = CreateURL();
 
-        string url_EPG = newUrl + '/' + EPG_Api + "username=" + GameController.Instance.CurrentUserData.user_info.username + "&password=" + GameController.Instance.CurrentUserData.user_info.password;
+        string url_EPG = newUrl + '/' + EPG_Api + "username=" + Uri.EscapeDataString(GameController.Instance.CurrentUserData.user_info.username) + "&password=" + Uri.EscapeDataString(GameController.Instance.CurrentUserData.user_info.password);
         using (WWW www = new WWW(url_EPG))
         {
 
             yield return www;
             if (string.IsNullOrEmpty(www.error))
             {
+                GameController.Instance.DeleteEpgBinFile();
                 Process_Epg(www.text);
 
             }
@@ -1033,6 +1060,8 @@ public class APIhandler : MonoBehaviour
 
                 ErrorManager.Instance.showError(www.error);
                 Debug.Log(www.error);
+                Loader.Instance.Loaderdeactivation();
+                this.GetComponent<Language>().LoaderText.text = GameController.Instance.LoaderOldText;
             }
         }
 
@@ -1061,8 +1090,8 @@ public class APIhandler : MonoBehaviour
                 progr.channel = programmes[i].SelectSingleNode("@channel").Value;
                 progr.start = programmes[i].SelectSingleNode("@start").Value;
                 progr.stop = programmes[i].SelectSingleNode("@stop").Value;
-                progr.title = programmes[i].SelectSingleNode("title").InnerText;
-                progr.desc = programmes[i].SelectSingleNode("desc").InnerText;
+                progr.title = programmes[i].SelectSingleNode("title")?.InnerText ?? "";
+                progr.desc = programmes[i].SelectSingleNode("desc")?.InnerText ?? "";
 
                 GameController.Instance.CurrentEPGData.epgProgramme.Add(progr);
 

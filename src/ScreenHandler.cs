@@ -582,7 +582,7 @@ public class ScreenHandler : MonoBehaviour
     {
         if (PlayerPrefs.GetInt("PlayerAutoUpdateEpg") == 0 && PlayerPrefs.GetInt("PlayerChannelAutoUpdate") == 0)
         {
-            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate"))).Days.ToString()) / 1 >= 1)
+            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days.ToString()) / 1 >= 1)
             {
                 if (File.Exists(Application.persistentDataPath + "/" + "EPGDATA.bin"))
                 {
@@ -597,7 +597,7 @@ public class ScreenHandler : MonoBehaviour
         }
         if (PlayerPrefs.GetInt("PlayerAutoUpdateEpg") == 1 && PlayerPrefs.GetInt("PlayerChannelAutoUpdate") == 0)
         {
-            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate"))).Days.ToString()) / 1 >= 1)
+            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days.ToString()) / 1 >= 1)
             {
                 CheckUpdation(true, false);
                 return;
@@ -605,7 +605,7 @@ public class ScreenHandler : MonoBehaviour
         }
         if (File.Exists(Application.persistentDataPath + "/" + "EPGDATA.bin") && PlayerPrefs.GetInt("PlayerAutoUpdateEpg") == 0 && PlayerPrefs.GetInt("PlayerChannelAutoUpdate") == 1)
         {
-            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate"))).Days.ToString()) / 1 >= 1)
+            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days.ToString()) / 1 >= 1)
             {
                 CheckUpdation(false, true);
                 return;
@@ -694,11 +694,10 @@ public class ScreenHandler : MonoBehaviour
                 }
                 else
                 {
-                    GameObject temp = Instantiate(ChannelTemplate, ChannelList_Parent);
-                    temp.transform.localScale = Vector3.one;
-
                     if (GameController.Instance.CurrentUserChannels.categories_Movie[x].availableChannel.Count > 0)
                     {
+                        GameObject temp = Instantiate(ChannelTemplate, ChannelList_Parent);
+                        temp.transform.localScale = Vector3.one;
                         temp.GetComponent<Categorys>().Init(GameController.Instance.CurrentUserChannels.categories_Movie[x].category_name,
                                 GameController.Instance.CurrentUserChannels.categories_Movie[x].availableChannel.Count.ToString(),
                                 GameController.Instance.CurrentUserChannels.categories_Movie[x],
@@ -783,21 +782,21 @@ public class ScreenHandler : MonoBehaviour
 
 
 
-        if (GameController.Instance.CurrentUserData.SortData.SortChannels == "Default")
+        if (catergory != null && GameController.Instance.CurrentUserData.SortData.SortChannels == "Default")
         {
             catergory.availableChannel = GameController.Instance.Default_availableChannel;
         }
-        else if (GameController.Instance.CurrentUserData.SortData.SortChannels == "Ascending")
+        else if (catergory != null && GameController.Instance.CurrentUserData.SortData.SortChannels == "Ascending")
         {
             catergory.availableChannel =
                 GameController.Instance.CurrentCategories.availableChannel.OrderBy(o => o.name).ToList();
         }
-        else if (GameController.Instance.CurrentUserData.SortData.SortChannels == "Descending")
+        else if (catergory != null && GameController.Instance.CurrentUserData.SortData.SortChannels == "Descending")
         {
             catergory.availableChannel =
                 GameController.Instance.CurrentCategories.availableChannel.OrderByDescending(o => o.name).ToList();
         }
-        else if (GameController.Instance.CurrentUserData.SortData.SortChannels == "TopAdded")
+        else if (catergory != null && GameController.Instance.CurrentUserData.SortData.SortChannels == "TopAdded")
         {
             catergory.availableChannel =
                 GameController.Instance.CurrentCategories.availableChannel.OrderByDescending(o => o.added).ToList();
@@ -939,7 +938,7 @@ public class ScreenHandler : MonoBehaviour
     {
         if (PlayerPrefs.GetInt("PlayerAutoUpdateEpg") == 0 && PlayerPrefs.GetInt("PlayerChannelAutoUpdate") == 0)
         {
-            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate"))).Days.ToString()) / 1 >= 1)
+            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days.ToString()) / 1 >= 1)
             {
                 if (File.Exists(Application.persistentDataPath + "/" + "EPGDATA.bin"))
                 {
@@ -954,7 +953,7 @@ public class ScreenHandler : MonoBehaviour
         }
         if (PlayerPrefs.GetInt("PlayerAutoUpdateEpg") == 1 && PlayerPrefs.GetInt("PlayerChannelAutoUpdate") == 0)
         {
-            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate"))).Days.ToString()) / 1 >= 1)
+            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days.ToString()) / 1 >= 1)
             {
                 CheckUpdation(true, false);
                 return;
@@ -962,7 +961,7 @@ public class ScreenHandler : MonoBehaviour
         }
         if (File.Exists(Application.persistentDataPath + "/" + "EPGDATA.bin") && PlayerPrefs.GetInt("PlayerAutoUpdateEpg") == 0 && PlayerPrefs.GetInt("PlayerChannelAutoUpdate") == 1)
         {
-            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate"))).Days.ToString()) / 1 >= 1)
+            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days.ToString()) / 1 >= 1)
             {
                 CheckUpdation(false, true);
                 return;
@@ -1061,7 +1060,7 @@ public class ScreenHandler : MonoBehaviour
     {
         if (PlayerPrefs.GetInt("PlayerAutoUpdateEpg") == 0 && PlayerPrefs.GetInt("PlayerChannelAutoUpdate") == 0)
         {
-            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate"))).Days.ToString()) / 1 >= 1)
+            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days.ToString()) / 1 >= 1)
             {
                 if (File.Exists(Application.persistentDataPath + "/" + "EPGDATA.bin"))
                 {
@@ -1076,7 +1075,7 @@ public class ScreenHandler : MonoBehaviour
         }
         if (PlayerPrefs.GetInt("PlayerAutoUpdateEpg") == 1 && PlayerPrefs.GetInt("PlayerChannelAutoUpdate") == 0)
         {
-            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate"))).Days.ToString()) / 1 >= 1)
+            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days.ToString()) / 1 >= 1)
             {
                 CheckUpdation(true, false);
                 return;
@@ -1084,7 +1083,7 @@ public class ScreenHandler : MonoBehaviour
         }
         if (File.Exists(Application.persistentDataPath + "/" + "EPGDATA.bin") && PlayerPrefs.GetInt("PlayerAutoUpdateEpg") == 0 && PlayerPrefs.GetInt("PlayerChannelAutoUpdate") == 1)
         {
-            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate"))).Days.ToString()) / 1 >= 1)
+            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days.ToString()) / 1 >= 1)
             {
                 CheckUpdation(false, true);
                 return;

@@ -100,6 +100,12 @@ public class LiveTests : PlayerTest
 
         Do("call APIhandler.InstallEPG");
         Assert.Equal(5, DataHandler.GetEpgData("alicerelaya.example").epgProgramme.Count);
+
+        Panel.Dispose();
+        Do("call APIhandler.InstallEPG");
+        Assert.Contains("refused", Text("ErrorManager.ErrorText"));
+        Assert.False(Shown("Loader.LoaderPanel"));
+        Assert.Equal(5, DataHandler.GetEpgData("alicerelaya.example").epgProgramme.Count);
     }
 
     [Fact]

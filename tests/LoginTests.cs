@@ -52,6 +52,19 @@ public class LoginTests : PlayerTest
         Assert.Contains("refused", Text("ErrorManager.ErrorText"));
     }
 
+    [Theory]
+    [InlineData("live_streams", "stream_id")] // the panel cannot answer get_live_streams
+    [InlineData("series", "series_id")] // get_series sends an id that is not a number
+    public void AListThatFailsStopsTheDownload(string list, string field)
+    {
+        Serve(catalog => catalog[list][0][field] = "x");
+        Login();
+
+        Assert.NotEqual("Live TV, movies and series are up to date", Text("ErrorManager.ErrorText"));
+        Assert.False(Shown("Loader.LoaderPanel"));
+        Assert.Null(DataHandler.GetChannelInfo("alicerelaya.example"));
+    }
+
     [Fact]
     public void RememberMeFillsTheNextStart()
     {

@@ -193,20 +193,10 @@ public class MovieTests : PlayerTest
 
 public class SeriesWithoutRunTimeTests : PlayerTest
 {
-    public SeriesWithoutRunTimeTests() : base(WithoutRunTime()) { }
-
-    static string WithoutRunTime()
-    {
-        JsonNode catalog = JsonNode.Parse(File.ReadAllText(Catalog));
-        foreach (JsonNode series in catalog["series"].AsArray()) series.AsObject().Remove("episode_run_time");
-        string path = Path.Combine(Path.GetTempPath(), "catalog-" + System.Guid.NewGuid().ToString("N") + ".json");
-        File.WriteAllText(path, catalog.ToJsonString());
-        return path;
-    }
-
     [Fact]
     public void SeriesLandInTheirOwnCategories()
     {
+        Serve(catalog => { foreach (JsonNode series in catalog["series"].AsArray()) series.AsObject().Remove("episode_run_time"); });
         Login();
         Do("call ScreenHandler.Call_CreateSeriesStreambyCategory");
 

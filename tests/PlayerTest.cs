@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Stubs;
 using UnityEngine;
 using UnityEngine.UI;
@@ -29,13 +30,26 @@ public abstract class PlayerTest : IDisposable
         }
     }
 
-    protected PlayerTest() : this(Catalog) { }
+    protected PlayerTest()
+    {
+        Serve(Catalog);
+        Start();
+    }
 
-    protected PlayerTest(string catalog)
+    void Serve(string catalog)
     {
         Panel = new PanelServer(catalog, 0);
         HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + Panel.Port);
-        Start();
+    }
+
+    /// <summary>Serves a changed copy of the example catalog from now on.</summary>
+    protected void Serve(Action<JsonNode> change)
+    {
+        JsonNode catalog = JsonNode.Parse(File.ReadAllText(Catalog));
+        change(catalog);
+        File.WriteAllText(Path.Combine(Data, "catalog.json"), catalog.ToJsonString());
+        Panel.Dispose();
+        Serve(Path.Combine(Data, "catalog.json"));
     }
 
     /// <summary>Starts the player (again) on the same data folder.</summary>

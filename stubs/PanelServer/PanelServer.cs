@@ -336,7 +336,7 @@ public class PanelServer : IDisposable
         var sb = new StringBuilder("<?xml version=\"1.0\" encoding=\"utf-8\"?><tv>");
         foreach (var p in Arr("epg"))
             sb.Append($"<programme start=\"{X(S(p, "start"))}\" stop=\"{X(S(p, "stop"))}\" channel=\"{X(S(p, "channel"))}\">" +
-                      $"<title>{X(S(p, "title"))}</title><desc>{X(S(p, "desc"))}</desc></programme>");
+                      $"<title>{X(S(p, "title"))}</title>" + (S(p, "desc") == null ? "" : $"<desc>{X(S(p, "desc"))}</desc>") + "</programme>");
         return sb.Append("</tv>").ToString();
     }
 

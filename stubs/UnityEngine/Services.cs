@@ -42,7 +42,8 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Set(store.ints, key, value); }
         public static void SetString(string key, string value) { Set(store.strings, key, value ?? ""); }
         public static int GetInt(string key) { return store.ints.TryGetValue(key, out int v) ? v : 0; }
-        public static string GetString(string key) { return store.strings.TryGetValue(key, out string v) ? v : ""; }
+        public static string GetString(string key) { return GetString(key, ""); }
+        public static string GetString(string key, string defaultValue) { return store.strings.TryGetValue(key, out string v) ? v : defaultValue; }
         public static bool HasKey(string key) { return store.ints.ContainsKey(key) || store.strings.ContainsKey(key); }
 
         public static void DeleteAll()
