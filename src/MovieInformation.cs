@@ -76,7 +76,16 @@ public class MovieInformation : MonoBehaviour
         }
         else
         {
-            Duration.text = UIController.UnixTimeStampToDateTime(float.Parse(GameController.Instance.currentMovieInfo.info.video.duration)).ToString();
+            // A duration in seconds is shown as hours, minutes and seconds; one in time notation as it comes.
+            float seconds;
+            if (float.TryParse(GameController.Instance.currentMovieInfo.info.video.duration, out seconds))
+            {
+                Duration.text = TimeSpan.FromSeconds(seconds).ToString();
+            }
+            else
+            {
+                Duration.text = GameController.Instance.currentMovieInfo.info.video.duration;
+            }
         }
 
         if (string.IsNullOrEmpty(GameController.Instance.currentMovieInfo.info.releasedate))
@@ -110,6 +119,10 @@ public class MovieInformation : MonoBehaviour
         {
             RatingUI(GameController.Instance.currentMovieInfo.info.rating);
         }
+        else
+        {
+            RatingUI("");
+        }
 
         if (!string.IsNullOrEmpty(GameController.Instance.currentMovieInfo.info.cover_big))
         {
@@ -131,7 +144,7 @@ public class MovieInformation : MonoBehaviour
             movieImage.gameObject.SetActive(true);
             movieImage_OnVlcPanel.gameObject.SetActive(true);
         }
-        else
+        else if (string.IsNullOrEmpty(GameController.Instance.currentMovieInfo.info.cover_big))
         {
             movieImage.gameObject.SetActive(false);
             movieImage_OnVlcPanel.gameObject.SetActive(false);
@@ -319,15 +332,21 @@ public class MovieInformation : MonoBehaviour
             WWW www = new WWW(url);
             yield return www;
 
-            if (!string.IsNullOrEmpty(www.text))
+            // A failed download, or an answer that is no picture, is neither shown nor kept.
+            Texture2D texture = new Texture2D(50, 50);
+            if (string.IsNullOrEmpty(www.error) && texture.LoadImage(www.bytes))
             {
                 blnImgDownloaded = true;
-                Texture2D texture = www.texture;
 
                 img.sprite = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), new Vector2(0f, 0f));
                 yield return new WaitForSeconds(0);
-                StartCoroutine(SaveImageInResources(www.texture, url));
+                StartCoroutine(SaveImageInResources(texture, url));
             }
+            else
+            {
+                Destroy(texture);
+            }
+            www.Dispose();
         }
         else
         {
@@ -388,6 +407,8 @@ public class MovieInformation : MonoBehaviour
         string[] result = rating.Split('/')[0].Split('.');
         int abc = 0;
         int.TryParse(result[0], out abc);
+        // An odd integer part leaves half a star; the first digit of the fraction adds to it.
+        int half = abc % 2 * 5;
         abc = abc / 2;
         for (int i = 0; i < abc; i++)
         {
@@ -397,22 +418,21 @@ public class MovieInformation : MonoBehaviour
 
         if (result.Length > 1)
         {
-            int half = 0;
-            int.TryParse(result[1], out half);
-            if (half != 0)
+            int fraction = 0;
+            int.TryParse(result[1].Substring(0, Math.Min(1, result[1].Length)), out fraction);
+            half += fraction;
+        }
+        if (half != 0)
+        {
+            MovieRating[abc].gameObject.SetActive(true);
+            if (half <= 5)
             {
-                MovieRating[abc].gameObject.SetActive(true);
-                if (half <= 5)
-                {
-                    MovieRating[abc].sprite = halfStar;
-                }
-                else
-                {
-                    MovieRating[abc].sprite = fullstar;
-                }
+                MovieRating[abc].sprite = halfStar;
             }
-
-
+            else
+            {
+                MovieRating[abc].sprite = fullstar;
+            }
         }
 
     }

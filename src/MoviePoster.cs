@@ -44,6 +44,8 @@ public class MoviePoster : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
     {
         movieImage.gameObject.SetActive(false);
         channel = null;
+        Streamchannel = null;
+        episodes = null;
     }
 
     public void SetMoviePoster(Sprite sp)
@@ -65,9 +67,16 @@ public class MoviePoster : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
             WWW www = new WWW(url);
             yield return www;
 
-            movieImage.sprite = Sprite.Create(www.texture, new Rect(0.0f, 0.0f, www.texture.width, www.texture.height), new Vector2(0f, 0f));
+            // A failed download, or an answer that is no picture, is neither shown nor kept.
+            Texture2D texture = new Texture2D(50, 50);
+            if (!string.IsNullOrEmpty(www.error) || !texture.LoadImage(www.bytes))
+            {
+                Destroy(texture);
+                yield break;
+            }
+            movieImage.sprite = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), new Vector2(0f, 0f));
             movieImage.gameObject.SetActive(true);
-            StartCoroutine(SaveImageInResources(www.texture, url));
+            StartCoroutine(SaveImageInResources(texture, url));
             yield return new WaitForSeconds(0);
         }
         else
@@ -110,7 +119,7 @@ public class MoviePoster : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
     }
     private string ResolvePath(string fileName)
     {
-        Debug.Log(fileName + "  " + channel.name);
+        Debug.Log(fileName + "  " + movieName.text);
         fileName = fileName.Replace("/", "");
         fileName = fileName.Replace(".", "");
         fileName = fileName.Replace(":", "");

@@ -175,11 +175,17 @@ public class SeriesInformation : MonoBehaviour
         {
             RatingUI(GameController.Instance.currentAvailableChannel_Stream.rating);
         }
+        else
+        {
+            RatingUI("");
+        }
 
 
 
-        // Cleared before the new download starts, so the previous series' backdrop is not shown
-        // while the request runs.
+        // Downloads still running for the previous series are stopped, so they cannot set its
+        // pictures here. Cleared before the new download starts, so the previous series' backdrop
+        // is not shown while the request runs.
+        StopAllCoroutines();
         backdropImage.sprite = null;
 
         if (GameController.Instance.currentAvailableChannel_Stream.backdrop_path != null && GameController.Instance.currentAvailableChannel_Stream.backdrop_path.Count > 0)
@@ -320,7 +326,7 @@ public class SeriesInformation : MonoBehaviour
         {
             // Past the end, the index goes back to the last episode played. Example: 3 episodes,
             // index 2 → 3; nothing new plays and the index returns to 2.
-            GameController.Instance.EpisodeIndex = GameController.Instance.CurrentUserChannels.available_episodes.IndexOf(mEpisode);
+            GameController.Instance.EpisodeIndex = GameController.Instance.EpisodeIndex - 1;
         }
     }
 
@@ -406,8 +412,8 @@ public class SeriesInformation : MonoBehaviour
     }
 
     /// <summary>
-    /// A null or empty url leaves the image as it is. A failed download hides it. A cached file is
-    /// read instead of downloading.
+    /// A null or empty url leaves the image as it is. A failed download, or an answer that is no
+    /// picture, hides it. A cached file is read instead of downloading.
     /// </summary>
     IEnumerator GetSprite(string url, Image img)
     {
@@ -421,20 +427,22 @@ public class SeriesInformation : MonoBehaviour
             WWW webRequest = new WWW(url);
             yield return webRequest;
 
-            if (webRequest.error != null)
+            Texture2D tex = new Texture2D(50, 50);
+            if (webRequest.error != null || !tex.LoadImage(webRequest.bytes))
             {
+                Destroy(tex);
                 img.gameObject.SetActive(false);
             }
             else
             {
-                Texture2D tex = webRequest.texture;
                 // Pivot (0,0) is the bottom-left corner of the sprite.
                 img.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0, 0));
                 img.gameObject.SetActive(true);
                 // Yields one frame before the texture is written to the cache.
                 yield return new WaitForSeconds(0);
-                StartCoroutine(SaveImageInResources(webRequest.texture, url));
+                StartCoroutine(SaveImageInResources(tex, url));
             }
+            webRequest.Dispose();
         }
         else
         {
@@ -488,9 +496,10 @@ public class SeriesInformation : MonoBehaviour
     }
 
     /// <summary>
-    /// Takes the integer part before any "/" and halves it into full stars. The first fractional
-    /// part picks the next star: 1–5 gives a half star, above 5 a full one. Example: "7.5/10" → 3
-    /// full + 1 half; "8.6" → 5 full; "9" → 4 full.
+    /// Takes the integer part before any "/" and halves it into full stars; an odd integer part
+    /// leaves half a star. The first digit of the fraction adds to that and picks the next star: 1–5
+    /// gives a half star, above 5 a full one. Example: "6.5/10" → 3 full + 1 half; "8.6" → 5 full;
+    /// "9" → 4 full + 1 half; "7.5" → 4 full.
     /// </summary>
     void RatingUI(string rating)
     {
@@ -511,6 +520,7 @@ public class SeriesInformation : MonoBehaviour
         // Text that is not a number leaves Star at 0, so no stars are shown.
         int.TryParse(valuesChar[0], out Star);
 
+        Halfstar = Star % 2 * 5;
         Star = Star / 2;
 
         //Fullstars
@@ -524,19 +534,21 @@ public class SeriesInformation : MonoBehaviour
         if (valuesChar.Length > 1)
         {
             Debug.Log(valuesChar);
-            int.TryParse(valuesChar[1], out Halfstar);
-            if (Halfstar != 0)
+            int fraction = 0;
+            int.TryParse(valuesChar[1].Substring(0, System.Math.Min(1, valuesChar[1].Length)), out fraction);
+            Halfstar += fraction;
+        }
+        if (Halfstar != 0)
+        {
+            // SeriesRating must hold at least Star + 1 images when a half star is shown.
+            // Example: "10.5" needs 6.
+            SeriesRating[Star].gameObject.SetActive(true);
+            if (Halfstar <= 5)
             {
-                // SeriesRating must hold at least Star + 1 images when a fraction is present.
-                // Example: "10.5" needs 6.
-                SeriesRating[Star].gameObject.SetActive(true);
-                if (Halfstar <= 5)
-                {
-                    SeriesRating[Star].sprite = halfStar;
-                }
-                else
-                    SeriesRating[Star].sprite = fullstar;
+                SeriesRating[Star].sprite = halfStar;
             }
+            else
+                SeriesRating[Star].sprite = fullstar;
         }
     }
 }

@@ -29,14 +29,16 @@ public class MovieTests : PlayerTest
         Assert.Equal("MOVIES", Text("UIController.MovieChannelheading"));
         Assert.Equal(new[] { "Action", "Comedy" }, Rows());
         Assert.Equal(new[] { "Thunder Road", "Night Chase", "Iron Harbor", "Lucky Mishap", "Office Party" }, Posters());
-        Assert.Equal(4, PosterImages().Length);
+        // Lucky Mishap's picture is missing on the panel: no poster, and nothing kept for it
+        Assert.Equal(3, PosterImages().Length);
         Assert.All(PosterImages(), image => Assert.Equal(120, image.sprite.texture.width));
         Assert.True(File.Exists(Data + "/httprelayaexample8880imagesposterpng.png"));
+        Assert.False(File.Exists(Data + "/httprelayaexample8880imagesluckypngpng.png"));
 
         int before = Panel.Requests.Count;
         Do("call ScreenHandler.Call_CreateMovieListbyCategory");
-        Assert.Equal(before, Panel.Requests.Count);
-        Assert.Equal(4, PosterImages().Length);
+        Assert.Equal(before + 1, Panel.Requests.Count);
+        Assert.Equal(3, PosterImages().Length);
     }
 
     [Fact]
@@ -61,7 +63,7 @@ public class MovieTests : PlayerTest
         Assert.Equal("Night Chase", Text("MovieInformation.MovieName"));
         Assert.Equal("Two detectives chase a thief through the city at night.", Text("MovieInformation.Description"));
         Assert.Equal("Lee Park", Text("MovieInformation.DirectedBy"));
-        Assert.Equal(System.DateTimeOffset.FromUnixTimeSeconds(6120).LocalDateTime.ToString(), Text("MovieInformation.Duration"));
+        Assert.Equal("01:42:00", Text("MovieInformation.Duration"));
         Assert.Equal("2021-10-15", Text("MovieInformation.Releasedate"));
         Assert.Equal("Action, Crime", Text("MovieInformation.Genre"));
         Assert.Equal("Sam Cole, Ruth Vega", Text("MovieInformation.StarCast"));
@@ -72,6 +74,9 @@ public class MovieTests : PlayerTest
 
         Do("call ScreenHandler.BackMovieListPanel");
         Assert.Equal(new[] { "MovieList", "ErrorPopup" }, Panels());
+        Do("click MoviePoster 0");
+        Assert.Equal("Thunder Road", Text("MovieInformation.MovieName"));
+        Assert.Equal("01:30:00", Text("MovieInformation.Duration"));
     }
 
     [Fact]

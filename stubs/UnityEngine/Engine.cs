@@ -159,7 +159,7 @@ namespace UnityEngine
             if (current is WaitForEndOfFrame) c.endFrame = inFrame && !endPhase ? frameCount : frameCount + 1;
         }
 
-        static void Finish(Coroutine c)
+        internal static void Finish(Coroutine c)
         {
             c.done = true;
             coroutines.Remove(c);
@@ -267,6 +267,11 @@ namespace UnityEngine
         internal static void Destroy(Object obj, bool now)
         {
             if (!Object.Alive(obj)) return;
+            if (obj is Texture || obj is Sprite)
+            {
+                obj.destroyed = true; // its memory is freed
+                return;
+            }
             GameObject g = obj as GameObject;
             if (g == null)
             {

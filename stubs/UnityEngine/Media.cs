@@ -123,6 +123,7 @@ namespace UnityEngine
         public override bool keepWaiting { get { return false; } }
         public string error { get { return answer.error; } }
         public string text { get { return System.Text.Encoding.UTF8.GetString(answer.body); } }
+        public byte[] bytes { get { return answer.body; } }
         public Dictionary<string, string> responseHeaders { get { return answer.headers; } }
 
         /// <summary>A new texture each time; data that is no picture gives an 8x8 one, as Unity does.</summary>

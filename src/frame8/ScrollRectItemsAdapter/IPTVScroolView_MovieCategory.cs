@@ -88,6 +88,11 @@ namespace frame8.ScrollRectItemsAdapter
 		/// </summary>
 		protected override void UpdateViewsHolder(MovieItemViewsHolder newOrRecycled) {
             var model = _Params.Data[newOrRecycled.ItemIndex];
+            // A recycled holder stops the poster download of the item it showed before.
+            if (newOrRecycled.posterLoad != null)
+            {
+                StopCoroutine(newOrRecycled.posterLoad);
+            }
             if (typeOfChannel == "Movie")
             {
                 newOrRecycled.moviecPOS.Init(_Params.avaiableChannel[newOrRecycled.ItemIndex]);
@@ -100,7 +105,7 @@ namespace frame8.ScrollRectItemsAdapter
                 }
                 else
                 {
-                    StartCoroutine(GetSprite_MoviePoster(_Params.avaiableChannel[newOrRecycled.ItemIndex].stream_icon, newOrRecycled.movieImg));
+                    newOrRecycled.posterLoad = StartCoroutine(GetSprite_MoviePoster(_Params.avaiableChannel[newOrRecycled.ItemIndex].stream_icon, newOrRecycled.movieImg));
                 }
             }
             else if (typeOfChannel=="Series")
@@ -113,15 +118,22 @@ namespace frame8.ScrollRectItemsAdapter
                 }
                 else
                 {
-                    StartCoroutine(GetSprite_MoviePoster(_Params.avaiableChannel_Stream[newOrRecycled.ItemIndex].cover, newOrRecycled.movieImg));
+                    newOrRecycled.posterLoad = StartCoroutine(GetSprite_MoviePoster(_Params.avaiableChannel_Stream[newOrRecycled.ItemIndex].cover, newOrRecycled.movieImg));
                 }
             }
             else
             {
                 newOrRecycled.moviecPOS.Init(_Params.availableEpisode[newOrRecycled.ItemIndex]);
                 // Episodes carry no poster of their own here. Every episode shows the cover of
-                // GameController.Instance.currentAvailableChannel_Stream.
-                StartCoroutine(GetSprite_MoviePoster(GameController.Instance.currentAvailableChannel_Stream.cover, newOrRecycled.movieImg));
+                // GameController.Instance.currentAvailableChannel_Stream, and none without one.
+                if (string.IsNullOrEmpty(GameController.Instance.currentAvailableChannel_Stream.cover))
+                {
+                    newOrRecycled.movieImg.gameObject.SetActive(false);
+                }
+                else
+                {
+                    newOrRecycled.posterLoad = StartCoroutine(GetSprite_MoviePoster(GameController.Instance.currentAvailableChannel_Stream.cover, newOrRecycled.movieImg));
+                }
             }
         }
 
@@ -260,6 +272,7 @@ namespace frame8.ScrollRectItemsAdapter
                 Texture2D tex = new Texture2D(50, 50);
                 tex.LoadImage(fileData); //..this will auto-resize the texture dimensions.
                 tex.Apply();
+                FreePoster(movieimg);
                 movieimg.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0, 0));
                 movieimg.gameObject.SetActive(true);
                 yield return new WaitForSeconds(0);
@@ -268,18 +281,38 @@ namespace frame8.ScrollRectItemsAdapter
             {
                 WWW www = new WWW(url);
                 yield return www;
-                // An empty response is treated as a failure, and the image is left as it was.
-                if (!string.IsNullOrEmpty(www.text))
+                // A failed download, or an answer that is no picture, hides the image and is not kept.
+                Texture2D texture = new Texture2D(50, 50);
+                if (string.IsNullOrEmpty(www.error) && texture.LoadImage(www.bytes))
                 {
-                    // Always 120x120 whatever the source aspect. A separate scaled copy is handed
-                    // to the cache writer below.
-                    movieimg.sprite = Sprite.Create(ScaleTexture(www.texture, 120, 120), new Rect(0, 0, 120, 120), new Vector2(0, 0)); ;
+                    // Always 120x120 whatever the source aspect. The same scaled texture is shown
+                    // and handed to the cache writer below.
+                    Texture2D poster = ScaleTexture(texture, 120, 120);
+                    FreePoster(movieimg);
+                    movieimg.sprite = Sprite.Create(poster, new Rect(0, 0, 120, 120), new Vector2(0, 0)); ;
                     movieimg.gameObject.SetActive(true);
-                    StartCoroutine(SaveImageInResources(ScaleTexture(www.texture, 120, 120), url));
+                    StartCoroutine(SaveImageInResources(poster, url));
                     yield return new WaitForSeconds(0);
                 }
+                else
+                {
+                    movieimg.gameObject.SetActive(false);
+                }
+                Destroy(texture);
+                www.Dispose();
             }
         }
+
+        // Frees the sprite and texture that an earlier update made for this image; the prefab's own sprite stays.
+        void FreePoster(Image movieimg)
+        {
+            if (movieimg.sprite != null && movieimg.sprite != _Params.itemPrefab.Find("movieImage").GetComponent<Image>().sprite)
+            {
+                Destroy(movieimg.sprite.texture);
+                Destroy(movieimg.sprite);
+            }
+        }
+
         bool GetImagesFromResources(string fileName)
         {
             if (File.Exists(ResolvePath(fileName)))

@@ -1,4 +1,5 @@
 using frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter;
+using UnityEngine;
 using UnityEngine.UI;
 
 namespace frame8.ScrollRectItemsAdapter
@@ -10,6 +11,7 @@ namespace frame8.ScrollRectItemsAdapter
     {
         public MoviePoster moviecPOS;
         public Image movieImg;
+        public Coroutine posterLoad;
 
         public override void CollectViews()
         {
