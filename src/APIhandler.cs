@@ -58,7 +58,6 @@ public class APIhandler : MonoBehaviour
 
     IEnumerator Login(string userName, string userPassword, string link, string nickName)
     {
-        WWWForm form = new WWWForm();
         BaseURL = link;
         string url = (link + '/' + loginApi + "username=" + Uri.EscapeDataString(userName) + "&password=" + Uri.EscapeDataString(userPassword));
         using (WWW www = new WWW(url))
@@ -178,7 +177,6 @@ public class APIhandler : MonoBehaviour
         GameController.Instance.LoaderOldText = this.GetComponent<Language>().LoaderText.text;
         this.GetComponent<Language>().LoaderText.text = GameController.Instance.OldLoader;
 
-        WWWForm form = new WWWForm();
         BaseURL = baseUrl;
         userName = Uri.EscapeDataString(userName);
         userPassword = Uri.EscapeDataString(userPassword);
@@ -683,7 +681,6 @@ public class APIhandler : MonoBehaviour
 
     public IEnumerator Movie_Info(string streamId)
     {
-        WWWForm form = new WWWForm();
         string newUrl = CreateURL();
         string url = newUrl + '/' + loginApi + "username=" + Uri.EscapeDataString(GameController.Instance.CurrentUserData.user_info.username) + "&password=" + Uri.EscapeDataString(GameController.Instance.CurrentUserData.user_info.password) + "&action=get_vod_info&vod_id=" + streamId;
         using (WWW www = new WWW(url))
@@ -725,7 +722,6 @@ public class APIhandler : MonoBehaviour
     {
        
 
-        WWWForm form = new WWWForm();
         string newUrl = CreateURL();
 
         string url = newUrl + '/' + loginApi + "username=" + Uri.EscapeDataString(GameController.Instance.CurrentUserData.user_info.username) + "&password=" + Uri.EscapeDataString(GameController.Instance.CurrentUserData.user_info.password) + Series_EpisodeAPI + seriesID;
@@ -1008,13 +1004,7 @@ public class APIhandler : MonoBehaviour
         {
             TimeSpan difference = DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()));
 
-            int days = int.Parse(difference.Days.ToString());
-            int dayOfUpdate;
-
-
-            dayOfUpdate = days / 1;
-
-            if(dayOfUpdate >= 1)
+            if(difference.Days >= 1)
             {
                 GameController.Instance.ScreenHandlerInstance.CheckUpdation(true, true);
                 return;
@@ -1041,7 +1031,6 @@ public class APIhandler : MonoBehaviour
 
             Loader.Instance.LoaderActivation();
 
-        WWWForm form = new WWWForm();
         string newUrl = CreateURL();
 
         string url_EPG = newUrl + '/' + EPG_Api + "username=" + Uri.EscapeDataString(GameController.Instance.CurrentUserData.user_info.username) + "&password=" + Uri.EscapeDataString(GameController.Instance.CurrentUserData.user_info.password);

@@ -36,9 +36,9 @@ public class MovieInformation : MonoBehaviour
     {
         AddToFavBtn.gameObject.SetActive(true);
         RemoveToFavBtn.gameObject.SetActive(false);
-        foreach (var mChannel in gameController.CurrentUserChannels.categories_Movie[0].availableChannel)
+        foreach (var favMovie in gameController.CurrentUserChannels.categories_Movie[0].availableChannel)
         {
-            if ((object)mChannel == (object)gameController.currentAvailableChannel)
+            if (favMovie == gameController.currentAvailableChannel)
             {
                 AddToFavBtn.gameObject.SetActive(false);
                 RemoveToFavBtn.gameObject.SetActive(true);

@@ -61,7 +61,6 @@ public class MoviePoster : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
     IEnumerator GetSprite_MoviePoster(string url)
     {
         yield return new WaitForSeconds(0.5f);
-        List<Sprite> sprites = new List<Sprite>();
         if (!GetImagesFromResources(url))
         {
             WWW www = new WWW(url);

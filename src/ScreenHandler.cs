@@ -582,7 +582,7 @@ public class ScreenHandler : MonoBehaviour
     {
         if (PlayerPrefs.GetInt("PlayerAutoUpdateEpg") == 0 && PlayerPrefs.GetInt("PlayerChannelAutoUpdate") == 0)
         {
-            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days.ToString()) / 1 >= 1)
+            if ((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days >= 1)
             {
                 if (File.Exists(Application.persistentDataPath + "/" + "EPGDATA.bin"))
                 {
@@ -597,7 +597,7 @@ public class ScreenHandler : MonoBehaviour
         }
         if (PlayerPrefs.GetInt("PlayerAutoUpdateEpg") == 1 && PlayerPrefs.GetInt("PlayerChannelAutoUpdate") == 0)
         {
-            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days.ToString()) / 1 >= 1)
+            if ((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days >= 1)
             {
                 CheckUpdation(true, false);
                 return;
@@ -605,7 +605,7 @@ public class ScreenHandler : MonoBehaviour
         }
         if (File.Exists(Application.persistentDataPath + "/" + "EPGDATA.bin") && PlayerPrefs.GetInt("PlayerAutoUpdateEpg") == 0 && PlayerPrefs.GetInt("PlayerChannelAutoUpdate") == 1)
         {
-            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days.ToString()) / 1 >= 1)
+            if ((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days >= 1)
             {
                 CheckUpdation(false, true);
                 return;
@@ -938,7 +938,7 @@ public class ScreenHandler : MonoBehaviour
     {
         if (PlayerPrefs.GetInt("PlayerAutoUpdateEpg") == 0 && PlayerPrefs.GetInt("PlayerChannelAutoUpdate") == 0)
         {
-            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days.ToString()) / 1 >= 1)
+            if ((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days >= 1)
             {
                 if (File.Exists(Application.persistentDataPath + "/" + "EPGDATA.bin"))
                 {
@@ -953,7 +953,7 @@ public class ScreenHandler : MonoBehaviour
         }
         if (PlayerPrefs.GetInt("PlayerAutoUpdateEpg") == 1 && PlayerPrefs.GetInt("PlayerChannelAutoUpdate") == 0)
         {
-            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days.ToString()) / 1 >= 1)
+            if ((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days >= 1)
             {
                 CheckUpdation(true, false);
                 return;
@@ -961,7 +961,7 @@ public class ScreenHandler : MonoBehaviour
         }
         if (File.Exists(Application.persistentDataPath + "/" + "EPGDATA.bin") && PlayerPrefs.GetInt("PlayerAutoUpdateEpg") == 0 && PlayerPrefs.GetInt("PlayerChannelAutoUpdate") == 1)
         {
-            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days.ToString()) / 1 >= 1)
+            if ((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days >= 1)
             {
                 CheckUpdation(false, true);
                 return;
@@ -1060,7 +1060,7 @@ public class ScreenHandler : MonoBehaviour
     {
         if (PlayerPrefs.GetInt("PlayerAutoUpdateEpg") == 0 && PlayerPrefs.GetInt("PlayerChannelAutoUpdate") == 0)
         {
-            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days.ToString()) / 1 >= 1)
+            if ((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days >= 1)
             {
                 if (File.Exists(Application.persistentDataPath + "/" + "EPGDATA.bin"))
                 {
@@ -1075,7 +1075,7 @@ public class ScreenHandler : MonoBehaviour
         }
         if (PlayerPrefs.GetInt("PlayerAutoUpdateEpg") == 1 && PlayerPrefs.GetInt("PlayerChannelAutoUpdate") == 0)
         {
-            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days.ToString()) / 1 >= 1)
+            if ((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days >= 1)
             {
                 CheckUpdation(true, false);
                 return;
@@ -1083,7 +1083,7 @@ public class ScreenHandler : MonoBehaviour
         }
         if (File.Exists(Application.persistentDataPath + "/" + "EPGDATA.bin") && PlayerPrefs.GetInt("PlayerAutoUpdateEpg") == 0 && PlayerPrefs.GetInt("PlayerChannelAutoUpdate") == 1)
         {
-            if (int.Parse((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days.ToString()) / 1 >= 1)
+            if ((System.DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate", DateTime.Now.ToString()))).Days >= 1)
             {
                 CheckUpdation(false, true);
                 return;
@@ -1538,11 +1538,11 @@ public class ScreenHandler : MonoBehaviour
         {
             EpgRecordNotFound.SetActive(false);
             ObjEpgInstall.SetActive(false);
-            TimeSpan PlsOffset = new TimeSpan(int.Parse(GameController.Instance.EpgPrograme[0].start.Split(char.Parse(" "))[1].Substring(0, 3)), int.Parse(GameController.Instance.EpgPrograme[0].start.Split(char.Parse(" "))[1].Substring(3, 2)), 0);
+            TimeSpan PlsOffset = new TimeSpan(int.Parse(GameController.Instance.EpgPrograme[0].start.Split(' ')[1].Substring(0, 3)), int.Parse(GameController.Instance.EpgPrograme[0].start.Split(' ')[1].Substring(3, 2)), 0);
             foreach (programme program in GameController.Instance.EpgPrograme)
             {
-                string startdate = program.start.Split(char.Parse(" "))[0].Substring(0, 4) + "/" + program.start.Split(char.Parse(" "))[0].Substring(4, 2) + "/" + program.start.Split(char.Parse(" "))[0].Substring(6, 2) + " " + program.start.Split(char.Parse(" "))[0].Substring(8, 2) + ":" + program.start.Split(char.Parse(" "))[0].Substring(10, 2) + ":" + program.start.Split(char.Parse(" "))[0].Substring(12, 2);
-                string EndDate = program.stop.Split(char.Parse(" "))[0].Substring(0, 4) + "/" + program.stop.Split(char.Parse(" "))[0].Substring(4, 2) + "/" + program.stop.Split(char.Parse(" "))[0].Substring(6, 2) + " " + program.stop.Split(char.Parse(" "))[0].Substring(8, 2) + ":" + program.stop.Split(char.Parse(" "))[0].Substring(10, 2) + ":" + program.stop.Split(char.Parse(" "))[0].Substring(12, 2);
+                string startdate = program.start.Split(' ')[0].Substring(0, 4) + "/" + program.start.Split(' ')[0].Substring(4, 2) + "/" + program.start.Split(' ')[0].Substring(6, 2) + " " + program.start.Split(' ')[0].Substring(8, 2) + ":" + program.start.Split(' ')[0].Substring(10, 2) + ":" + program.start.Split(' ')[0].Substring(12, 2);
+                string EndDate = program.stop.Split(' ')[0].Substring(0, 4) + "/" + program.stop.Split(' ')[0].Substring(4, 2) + "/" + program.stop.Split(' ')[0].Substring(6, 2) + " " + program.stop.Split(' ')[0].Substring(8, 2) + ":" + program.stop.Split(' ')[0].Substring(10, 2) + ":" + program.stop.Split(' ')[0].Substring(12, 2);
 
                 var CurentTimeStartTime = Convert.ToDateTime(startdate).Add(TimeZoneInfo.Local.GetUtcOffset(DateTime.Now) - PlsOffset);
                 var CurentTimeStopTime = Convert.ToDateTime(EndDate).Add(TimeZoneInfo.Local.GetUtcOffset(DateTime.Now) - PlsOffset);

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: textures decoded and encoded for real (StbImageSharp, StbImageWriteSharp),
-// sprites, and WWW / WWWForm doing an HTTP GET through HttpClient (so http_proxy applies).
+// sprites, and WWW doing an HTTP GET through HttpClient (so http_proxy applies).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -110,8 +110,6 @@ namespace UnityEngine
             return new Sprite { texture = texture, name = texture.name };
         }
     }
-
-    public class WWWForm { }
 
     /// <summary>The request is made when the object is made; it is done when the script first looks.</summary>
     public class WWW : CustomYieldInstruction, IDisposable

@@ -250,7 +250,7 @@ namespace frame8.ScrollRectItemsAdapter
             float incY = (1.0f / targetHeight);
             for (int px = 0; px < rpixels.Length; px++)
             {
-                rpixels[px] = source.GetPixelBilinear(incX * ((float)px % targetWidth), incY * ((float)Mathf.Floor(px / targetWidth)));
+                rpixels[px] = source.GetPixelBilinear(incX * ((float)px % targetWidth), incY * Mathf.Floor(px / targetWidth));
             }
             result.SetPixels(rpixels, 0);
             // Uploads the pixels and rebuilds the mip chain requested in the constructor.
@@ -289,7 +289,7 @@ namespace frame8.ScrollRectItemsAdapter
                     // and handed to the cache writer below.
                     Texture2D poster = ScaleTexture(texture, 120, 120);
                     FreePoster(movieimg);
-                    movieimg.sprite = Sprite.Create(poster, new Rect(0, 0, 120, 120), new Vector2(0, 0)); ;
+                    movieimg.sprite = Sprite.Create(poster, new Rect(0, 0, 120, 120), new Vector2(0, 0));
                     movieimg.gameObject.SetActive(true);
                     StartCoroutine(SaveImageInResources(poster, url));
                     yield return new WaitForSeconds(0);
