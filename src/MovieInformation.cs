@@ -175,14 +175,14 @@ public class MovieInformation : MonoBehaviour
     void AddToFav()
     {
         gameController.CurrentUserChannels.categories_Movie[0].availableChannel.Add(GameController.Instance.currentAvailableChannel);
-        Dictionary<string, ServerAPIDATA> _tempUser = DataHandler.GetChannelInfo();
-        _tempUser[gameController.CurrentUserData.user_info.username + gameController.CurrentUserData.server_info.url] = gameController.CurrentUserChannels;
-        DataHandler.SaveUsers_ChannelInfo(_tempUser);
+        Dictionary<string, ServerAPIDATA> storedChannelsInfo = DataHandler.GetChannelInfo();
+        storedChannelsInfo[gameController.CurrentUserData.user_info.username + gameController.CurrentUserData.server_info.url] = gameController.CurrentUserChannels;
+        DataHandler.SaveUsers_ChannelInfo(storedChannelsInfo);
 
-        Dictionary<string, FAVDATA> _tempFav = DataHandler.GetFavInfo();
+        Dictionary<string, FAVDATA> storedFavInfo = DataHandler.GetFavInfo();
         gameController.CurrentFavData.FavMovies.Add(GameController.Instance.currentAvailableChannel);
-        _tempFav[gameController.CurrentUserData.user_info.username + gameController.CurrentUserData.server_info.url] = gameController.CurrentFavData;
-        DataHandler.SaveFav(_tempFav);
+        storedFavInfo[gameController.CurrentUserData.user_info.username + gameController.CurrentUserData.server_info.url] = gameController.CurrentFavData;
+        DataHandler.SaveFav(storedFavInfo);
         AddToFavBtn.gameObject.SetActive(false);
         RemoveToFavBtn.gameObject.SetActive(true);
     }
@@ -190,14 +190,14 @@ public class MovieInformation : MonoBehaviour
     void RemoveToFav()
     {
         gameController.CurrentUserChannels.categories_Movie[0].availableChannel.Remove(GameController.Instance.currentAvailableChannel);
-        Dictionary<string, ServerAPIDATA> _tempUser = DataHandler.GetChannelInfo();
-        _tempUser[gameController.CurrentUserData.user_info.username + gameController.CurrentUserData.server_info.url] = gameController.CurrentUserChannels;
-        DataHandler.SaveUsers_ChannelInfo(_tempUser);
+        Dictionary<string, ServerAPIDATA> storedChannelsInfo = DataHandler.GetChannelInfo();
+        storedChannelsInfo[gameController.CurrentUserData.user_info.username + gameController.CurrentUserData.server_info.url] = gameController.CurrentUserChannels;
+        DataHandler.SaveUsers_ChannelInfo(storedChannelsInfo);
 
-        Dictionary<string, FAVDATA> _tempFav = DataHandler.GetFavInfo();
+        Dictionary<string, FAVDATA> storedFavInfo = DataHandler.GetFavInfo();
         gameController.CurrentFavData.FavMovies.RemoveAll(x => x.stream_id == GameController.Instance.currentAvailableChannel.stream_id);
-        _tempFav[gameController.CurrentUserData.user_info.username + gameController.CurrentUserData.server_info.url] = gameController.CurrentFavData;
-        DataHandler.SaveFav(_tempFav);
+        storedFavInfo[gameController.CurrentUserData.user_info.username + gameController.CurrentUserData.server_info.url] = gameController.CurrentFavData;
+        DataHandler.SaveFav(storedFavInfo);
         AddToFavBtn.gameObject.SetActive(true);
         RemoveToFavBtn.gameObject.SetActive(false);
     }
@@ -405,12 +405,12 @@ public class MovieInformation : MonoBehaviour
         }
 
         string[] result = rating.Split('/')[0].Split('.');
-        int abc = 0;
-        int.TryParse(result[0], out abc);
+        int stars = 0;
+        int.TryParse(result[0], out stars);
         // An odd integer part leaves half a star; the first digit of the fraction adds to it.
-        int half = abc % 2 * 5;
-        abc = abc / 2;
-        for (int i = 0; i < abc; i++)
+        int half = stars % 2 * 5;
+        stars = stars / 2;
+        for (int i = 0; i < stars; i++)
         {
             MovieRating[i].sprite = fullstar;
             MovieRating[i].gameObject.SetActive(true);
@@ -424,14 +424,14 @@ public class MovieInformation : MonoBehaviour
         }
         if (half != 0)
         {
-            MovieRating[abc].gameObject.SetActive(true);
+            MovieRating[stars].gameObject.SetActive(true);
             if (half <= 5)
             {
-                MovieRating[abc].sprite = halfStar;
+                MovieRating[stars].sprite = halfStar;
             }
             else
             {
-                MovieRating[abc].sprite = fullstar;
+                MovieRating[stars].sprite = fullstar;
             }
         }
 

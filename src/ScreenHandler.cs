@@ -113,7 +113,7 @@ public class ScreenHandler : MonoBehaviour
     List<AvailableChannel> AvailableChannelLive = new List<AvailableChannel>();
     List<AvailableChannel> AvailableChannelMovie = new List<AvailableChannel>();
     List<AvailableChannel_Stream> AvailableChannelSeries = new List<AvailableChannel_Stream>();
-    List<Episode> AavailableChannelEpisode = new List<Episode>();
+    List<Episode> AvailableChannelEpisode = new List<Episode>();
 
     public int x = 0;
     private float fltCellSize;
@@ -919,8 +919,8 @@ public class ScreenHandler : MonoBehaviour
         {
             if (GetComponent<UIController>().SearchTextMovie() != "")
             {
-                iptv.Init(AavailableChannelEpisode.ToArray());
-                iptv.OnItemCountChangeRequested(AavailableChannelEpisode.Count);
+                iptv.Init(AvailableChannelEpisode.ToArray());
+                iptv.OnItemCountChangeRequested(AvailableChannelEpisode.Count);
             }
             else
             {
@@ -1247,8 +1247,8 @@ public class ScreenHandler : MonoBehaviour
             if (GetComponent<UIController>().SearchTextMovie() != "")
             {
                 var result = GameController.Instance.CurrentUserChannels.categories_Seasons[i].availableEpisode.Where(x => x.title.ToLower().Contains(GetComponent<UIController>().SearchTextMovie().ToLower()));
-                AavailableChannelEpisode = result.ToList();
-                if (AavailableChannelEpisode.Count > 0)
+                AvailableChannelEpisode = result.ToList();
+                if (AvailableChannelEpisode.Count > 0)
                 {
                     blnNotFound = true;
                     GameObject temp = Instantiate(MovieListTemplate_category, MovieList_Parent_category);

@@ -224,11 +224,11 @@ public class UIController : MonoBehaviour {
 	}
 
 	public void ClearChannelSearchBox () {
-		GameObject gg = GameObject.Find ("InputField");
-		if (gg) {
-			InputField gge = gg.GetComponent<InputField> ();
-			gge.text = "";
-			gge.ActivateInputField ();
+		GameObject searchField = GameObject.Find ("InputField");
+		if (searchField) {
+			InputField inputField = searchField.GetComponent<InputField> ();
+			inputField.text = "";
+			inputField.ActivateInputField ();
 		}
 	}
 	/// <summary>

@@ -95,12 +95,12 @@ namespace frame8.ScrollRectItemsAdapter
             }
             if (typeOfChannel == "Movie")
             {
-                newOrRecycled.moviecPOS.Init(_Params.avaiableChannel[newOrRecycled.ItemIndex]);
+                newOrRecycled.moviePoster.Init(_Params.avaiableChannel[newOrRecycled.ItemIndex]);
                 // With no icon the poster is cleared and hidden. Otherwise the image keeps showing
                 // whatever it had until the coroutine assigns the new sprite.
                 if (string.IsNullOrEmpty(_Params.avaiableChannel[newOrRecycled.ItemIndex].stream_icon))
                 {
-                    newOrRecycled.moviecPOS.SetMoviePoster(null);
+                    newOrRecycled.moviePoster.SetMoviePoster(null);
                     newOrRecycled.movieImg.gameObject.SetActive(false);
                 }
                 else
@@ -110,10 +110,10 @@ namespace frame8.ScrollRectItemsAdapter
             }
             else if (typeOfChannel=="Series")
             {
-                newOrRecycled.moviecPOS.Init(_Params.avaiableChannel_Stream[newOrRecycled.ItemIndex]);
+                newOrRecycled.moviePoster.Init(_Params.avaiableChannel_Stream[newOrRecycled.ItemIndex]);
                 if (string.IsNullOrEmpty(_Params.avaiableChannel_Stream[newOrRecycled.ItemIndex].cover))
                 {
-                    newOrRecycled.moviecPOS.SetMoviePoster(null);
+                    newOrRecycled.moviePoster.SetMoviePoster(null);
                     newOrRecycled.movieImg.gameObject.SetActive(false);
                 }
                 else
@@ -123,7 +123,7 @@ namespace frame8.ScrollRectItemsAdapter
             }
             else
             {
-                newOrRecycled.moviecPOS.Init(_Params.availableEpisode[newOrRecycled.ItemIndex]);
+                newOrRecycled.moviePoster.Init(_Params.availableEpisode[newOrRecycled.ItemIndex]);
                 // Episodes carry no poster of their own here. Every episode shows the cover of
                 // GameController.Instance.currentAvailableChannel_Stream, and none without one.
                 if (string.IsNullOrEmpty(GameController.Instance.currentAvailableChannel_Stream.cover))

@@ -9,14 +9,14 @@ namespace frame8.ScrollRectItemsAdapter
     /// </summary>
     public class MovieItemViewsHolder : BaseItemViewsHolder
     {
-        public MoviePoster moviecPOS;
+        public MoviePoster moviePoster;
         public Image movieImg;
         public Coroutine posterLoad;
 
         public override void CollectViews()
         {
             base.CollectViews();
-            moviecPOS = root.GetComponent<MoviePoster>();
+            moviePoster = root.GetComponent<MoviePoster>();
             movieImg = root.Find("movieImage").GetComponent<Image>();
         }
     }
